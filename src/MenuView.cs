@@ -280,8 +280,7 @@ public class MenuView : View
     public void OnDailyLoginReward()
     {
         SingletonMono<AudioManager>.I.PlaySound(MenuSoundIndex.CLICK);
-        // Only the day of the month is compared with dayLogin. The same date number in the next
-        // month, such as the 5th followed by the 5th, counts as the same day.
+        // Only the day of the month is compared with dayLogin.
         int day = DateTimeHelper.GetTimeNow().Day;
         if (day != SingletonMono<DataManager>.I.saveData.dayLogin)
         {
@@ -386,8 +385,8 @@ public class MenuView : View
         double remainTime = 0;
         do
         {
-            // Same 48-hour window as CheckStarterPack. When it expires mid-view, the layout change
-            // applies, but the button itself stays active.
+            // Same 48-hour window as CheckStarterPack. When it expires mid-view, the button is
+            // hidden and the layout changes as there.
             remainTime = 2 * 24 * 3600 - (DateTimeHelper.GetTimeNow() - SingletonMono<DataManager>.I.saveData.starterPackTime).TotalSeconds;
             LBL_STARTER_PACK_TIME.text = TimeToString((int)remainTime);
             yield return new WaitForSeconds(1);
@@ -396,6 +395,7 @@ public class MenuView : View
 
         yield return null;
 
+        BTN_STARTER_PACK.gameObject.SetActive(false);
         LBL_STARTER_PACK_TIME.gameObject.SetActive(false);
         STARTER_PACK_GROUP.localScale = new Vector3(1.3f, 1.3f, 1);
         STARTER_PACK_GROUP.GetChild(2).gameObject.SetActive(false);
@@ -421,9 +421,7 @@ public class MenuView : View
     }
 
 	void Update() {
-        // GetKey is true on every frame the key is held, so Show is called on each of those
-        // frames.
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             DialogManager.Show(DialogIndex.ExitGameDialog);
         }

@@ -261,9 +261,8 @@ public class RewardView : View
             return;
         }
 
-        // The view switches before the ad plays. The player revives only when the video finishes
-        // with no error.
-        ViewManager.SwitchView(ViewIndex.EmptyView);
+        // The player revives only when the video finishes with no error; only then does the view
+        // switch, so the result stays up when no video is ready.
         SingletonMono<TrackingManager>.I.TrackEvent("REWARD_VIDEO_START", "placement", "1");
         bool ready = SingletonMono<AdsManager>.I.ShowVideo(status =>
         {
@@ -272,6 +271,7 @@ public class RewardView : View
                 SingletonMono<TrackingManager>.I.TrackEvent("REWARD_VIDEO_DONE", "placement", "1");
                 SingletonMono<DataManager>.I.saveData.rewardVideoView++;
                 SingletonMono<DataManager>.I.UpdateDailyMission((int)DailyMissionCondition.ADS, 1);
+                ViewManager.SwitchView(ViewIndex.EmptyView);
                 SingletonMono<InGameManager>.I.Reborn();
             }
         });
