@@ -126,3 +126,80 @@ public class Music
         source.Stop();
     }
 }
+
+public enum MenuSoundIndex
+{
+    CLICK,
+    BACK,
+    CHOOSE
+}
+
+public enum MusicIndex
+{
+    MAIN,
+    PREPARE,
+    VERUS,
+    ARCADE
+}
+
+[System.Serializable]
+public class SoundData
+{
+    public AudioClip clip;
+    public bool isLoop;
+    public float volume = 1f;
+    public float pitch = 1f;
+}
+
+/// <summary>
+/// Plays the menu sounds and the music, each from its own AudioSource, as the settings allow.
+/// </summary>
+public class AudioManager : SingletonMono<AudioManager>
+{
+    public MenuSound[] menuSounds;
+    public Music[] musics;
+
+    Music currentMusic;
+
+    void Awake()
+    {
+        foreach (MenuSound sound in menuSounds)
+        {
+            sound.SetSource(gameObject.AddComponent<AudioSource>());
+        }
+        foreach (Music music in musics)
+        {
+            music.SetSource(gameObject.AddComponent<AudioSource>());
+        }
+    }
+
+    public void PlaySound(MenuSoundIndex index)
+    {
+        if (SingletonMono<DataManager>.I.isSoundOn)
+        {
+            System.Array.Find(menuSounds, s => s.soundIndex == index).Play();
+        }
+    }
+
+    /// <summary>
+    /// Stops the music playing, then plays this one if music is on.
+    /// </summary>
+    public void PlayMusic(MusicIndex index)
+    {
+        StopMusic();
+        if (SingletonMono<DataManager>.I.isMusicOn)
+        {
+            currentMusic = System.Array.Find(musics, m => m.musicIndex == index);
+            currentMusic.Play();
+        }
+    }
+
+    public void StopMusic()
+    {
+        if (currentMusic != null)
+        {
+            currentMusic.Stop();
+            currentMusic = null;
+        }
+    }
+}

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Security.Cryptography;
 using OnePF;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 
 public class ShopManager : SingletonMono<ShopManager>
