@@ -12,8 +12,7 @@ namespace FyberPlugin
 
 	public enum AdStatus
 	{
-		OK,
-		Error
+		OK
 	}
 
 	public class Settings
@@ -22,7 +21,6 @@ namespace FyberPlugin
 
 	public class RequestError
 	{
-		public string Description;
 	}
 
 	public class Fyber
@@ -42,7 +40,7 @@ namespace FyberPlugin
 		internal static void Request(AdFormat format)
 		{
 			if (started) FyberCallback.AdAvailable?.Invoke(new Ad { AdFormat = format });
-			else FyberCallback.RequestFail?.Invoke(new RequestError { Description = "Fyber is not started" });
+			else FyberCallback.RequestFail?.Invoke(new RequestError());
 		}
 	}
 
