@@ -482,7 +482,7 @@ namespace UnityEngine
 			Time.deltaTime = step * Time.timeScale;
 			Time.now += Time.deltaTime;
 			Time.realNow += step;
-			foreach (MonoBehaviour b in GameObject.world.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+			foreach (MonoBehaviour b in GameObject.world.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
 			{
 				if (b.gameObject.activeInHierarchy && !b.destroyed) b.Tick();
 			}
