@@ -55,11 +55,21 @@ public class InGameManager : SingletonMono<InGameManager>
 
 	/// <summary>
 	/// The fight's end: records the result and shows it. A survival win counts a round, 5 bonus
-	/// when perfect, and the fight goes on.
+	/// when perfect, and the fight goes on. An arcade win over a locked fighter unlocks it and
+	/// shows UnlockFighterView in place of the result.
 	/// </summary>
 	public void EndMatch(bool isWin, bool isPerfectWin)
 	{
 		GameManager game = SingletonMono<GameManager>.I;
+		string npcName = ConfigDataManager.configFighter.records[game.npc].name;
+		if (game.gameMode == GameMode.ARCADE && isWin && !SingletonMono<DataManager>.I.IsUnlockCharacter(npcName))
+		{
+			SingletonMono<DataManager>.I.saveData.UnlockNewCharacter(npcName);
+			SingletonMono<DataManager>.I.SaveGameData();
+			SingletonMono<InGameGUI>.I.HideAll();
+			ViewManager.SwitchView(ViewIndex.UnlockFighterView);
+			return;
+		}
 		if (game.gameMode == GameMode.SURVIVAL && isWin)
 		{
 			game.round++;

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,6 +19,27 @@ public class MatchTests : GameTest
 	{
 		I<GameManager>().gameMode = mode;
 		I<GlobalGUI>().loadBattle.EnterBattle(() => ViewManager.SwitchView(ViewIndex.EmptyView));
+	}
+
+	/// <summary>
+	/// Through mode select to ArcadeView, which Arcade and Survival share.
+	/// </summary>
+	static ArcadeView Arcade(GameMode mode)
+	{
+		Enter(ViewIndex.SelectModeView);
+		View<SelectModeView>().OnSelectMode((int)mode);
+		View<SelectModeView>().OnGo();
+		Run();
+		return View<ArcadeView>();
+	}
+
+	/// <summary>
+	/// ArcadeView's play button: the pre-fight intro, then the battle.
+	/// </summary>
+	static void Play()
+	{
+		View<ArcadeView>().OnPlay();
+		Run(4);
 	}
 
 	[Fact]
@@ -59,6 +81,9 @@ public class MatchTests : GameTest
 		Run();
 		Assert.Equal("ArcadeView", Shown);
 		Assert.Equal(GameMode.SURVIVAL, I<GameManager>().gameMode);
+		View<ArcadeView>().OnBack();
+		Run();
+		Assert.Equal("SelectModeView", Shown);
 		Enter(ViewIndex.SelectModeView);
 		View<SelectModeView>().OnSelectMode((int)GameMode.STORY);
 		View<SelectModeView>().OnGo();
@@ -171,10 +196,12 @@ public class MatchTests : GameTest
 	[Fact]
 	public void SurvivalCountsRoundsAndShowsTheRunsResult()
 	{
-		Battle(GameMode.SURVIVAL);
+		Arcade(GameMode.SURVIVAL);
+		Play();
 		InGame.EndMatch(true, true);
 		InGame.EndMatch(true, false);
 		Assert.Equal("EmptyView", Shown);
+		Assert.Empty(Save.unlockedFighters);
 		InGame.EndMatch(false, false);
 		Assert.Equal(("RESULT", "x10", "x5"), (Result.LBL_TITLE.text, Result.LBL_REWARD.text, Result.LBL_BONUS.text));
 		Assert.True(Result.BTN_CLAIM.activeSelf);
@@ -283,12 +310,31 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
-	public void UnlockFighterShowsTheNewFighterThenArcade()
+	public void ArcadeUnlocksEachLockedFighterItBeats()
 	{
-		I<GameManager>().npc = 6;
-		Enter(ViewIndex.UnlockFighterView);
-		Assert.Equal("goku", View<UnlockFighterView>().newFighterImage.sprite.name);
+		ArcadeView arcade = Arcade(GameMode.ARCADE);
+		Assert.Equal(("fighter_1", "trunks_teen"), (arcade.P1Image.sprite.name, arcade.P2Image.sprite.name));
+		Play();
+		Assert.True(Hud);
+		InGame.EndMatch(true, false);
+		Assert.Equal("UnlockFighterView", Shown);
+		Assert.Equal("trunks_teen", View<UnlockFighterView>().newFighterImage.sprite.name);
+		Assert.False(Hud);
+		Assert.Contains("\"unlockedFighters\":[\"TRUNKS_TEEN\"]", File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.json")));
 		View<UnlockFighterView>().OnOK();
-		Assert.Equal("ArcadeView", Shown);
+		Assert.Equal("krillin", arcade.P2Image.sprite.name);
+		Play();
+		InGame.EndMatch(false, false);
+		Assert.Equal("RewardView", Shown);
+		Assert.False(I<DataManager>().IsUnlockCharacter("KRILLIN"));
+
+		// Once every fighter is unlocked: the one after P1's, and a win shows the result.
+		Save.unlockedFighters.AddRange(ConfigDataManager.configFighter.records.Select(r => r.name));
+		Save.lastHeroChoose = 18;
+		Arcade(GameMode.ARCADE);
+		Assert.Equal("fighter_1", arcade.P2Image.sprite.name);
+		Play();
+		InGame.EndMatch(true, false);
+		Assert.Equal("RewardView", Shown);
 	}
 }
