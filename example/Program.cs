@@ -102,7 +102,7 @@ public static class Program
 	{
 		World.Build();
 		Show();
-		for (string line; (line = Console.ReadLine()) != null;)
+		for (string line; !Host.quit && (line = Console.ReadLine()) != null;)
 		{
 			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) continue;
@@ -110,19 +110,21 @@ public static class Program
 			try
 			{
 				Act(words);
-				Show();
+				if (!Host.quit) Show();
 			}
 			catch (Exception e)
 			{
 				Console.WriteLine((e.InnerException ?? e).Message);
 			}
 		}
+		// The end of input closes the app.
+		if (!Host.quit) Application.Quit();
 	}
 
 	/// <summary>
 	/// "key Escape", "wait 5", "path" (clicks its Button) or "path Method args".
 	/// </summary>
-	static void Act(string[] words)
+	public static void Act(string[] words)
 	{
 		if (words[0] == "key")
 		{

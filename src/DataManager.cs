@@ -90,6 +90,14 @@ public class DataManager : SingletonMono<DataManager>
 		File.WriteAllText(SavePath, JsonConvert.SerializeObject(saveData));
 	}
 
+	/// <summary>
+	/// The save is written when the game is closed.
+	/// </summary>
+	void OnApplicationQuit()
+	{
+		SaveGameData();
+	}
+
 	public void AddZeni(int amount)
 	{
 		saveData.zeni += amount;

@@ -219,7 +219,7 @@ namespace UnityEngine
 			Call("Update");
 		}
 
-		object Call(string method)
+		internal object Call(string method)
 		{
 			var key = (GetType(), method);
 			if (!methods.TryGetValue(key, out MethodInfo m))
@@ -378,6 +378,15 @@ namespace UnityEngine
 		public static string version { get; set; }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+
+		/// <summary>
+		/// Sends OnApplicationQuit to every behaviour, then ends the player: no frame runs after it.
+		/// </summary>
+		public static void Quit()
+		{
+			GameObject.world.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList().ForEach(b => b.Call("OnApplicationQuit"));
+			Host.quit = true;
+		}
 	}
 
 	/// <summary>
@@ -474,10 +483,16 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 
 		/// <summary>
+		/// True once Application.Quit has ended the player.
+		/// </summary>
+		public static bool quit { get; internal set; }
+
+		/// <summary>
 		/// One frame of 1/targetFrameRate seconds: Start where due, Update, then the coroutines.
 		/// </summary>
 		public static void Frame()
 		{
+			if (quit) return;
 			float step = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
 			Time.deltaTime = step * Time.timeScale;
 			Time.now += Time.deltaTime;
@@ -496,7 +511,7 @@ namespace UnityEngine
 
 		public static void Run(float seconds)
 		{
-			for (double end = Time.realNow + seconds - 1e-6; Time.realNow < end;) Frame();
+			for (double end = Time.realNow + seconds - 1e-6; !quit && Time.realNow < end;) Frame();
 		}
 
 		/// <summary>
@@ -511,6 +526,7 @@ namespace UnityEngine
 			Time.now = Time.realNow = 0;
 			Time.timeScale = 1;
 			Input.down.Clear();
+			quit = false;
 		}
 
 		public static GameObject Find(string name) => GameObject.world.FirstOrDefault(g => g.name == name);

@@ -48,6 +48,11 @@ public abstract class GameTest : IDisposable
 
 	protected static void Run(float seconds = 2) => Host.Run(seconds);
 
+	/// <summary>
+	/// One user action, as the example reads it: "path" clicks that object's button.
+	/// </summary>
+	protected static void Act(string line) => Program.Act(line.Split(' '));
+
 	protected static T I<T>() where T : MonoBehaviour => SingletonMono<T>.I;
 
 	protected static SaveData Save => I<DataManager>().saveData;

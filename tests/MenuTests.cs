@@ -129,14 +129,25 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void EscapeOpensTheExitDialogOnce()
+	public void EscapeAsksBeforeQuittingAndQuittingSavesTheP1Pick()
 	{
+		var exit = (ExitGameDialog)I<DialogManager>().dialogs[(int)DialogIndex.ExitGameDialog];
+		Enter(ViewIndex.VersusView);
+		Act("VersusView/fighterListContent/3/BTN_CHOOSE");
+		Enter(ViewIndex.MenuView);
 		Host.Press(KeyCode.Escape);
 		Host.Frame();
 		Assert.True(IsOpen(DialogIndex.ExitGameDialog));
-		I<DialogManager>().dialogs[(int)DialogIndex.ExitGameDialog].OnClose();
+		exit.OnClose();
 		Run();
 		Assert.False(IsOpen(DialogIndex.ExitGameDialog));
+		Assert.False(Host.quit);
+
+		Host.Press(KeyCode.Escape);
+		Host.Frame();
+		exit.OnYes();
+		Assert.True(Host.quit);
+		Assert.Contains("\"lastHeroChoose\":3", File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.json")));
 	}
 
 	[Fact]
