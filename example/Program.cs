@@ -29,14 +29,15 @@ public static class World
 		audio.menuSounds = Enum.GetValues<MenuSoundIndex>().Select(i => new MenuSound { soundIndex = i, clip = Resources.Load<AudioClip>("Sounds/" + i.ToString().ToLower()) }).ToArray();
 		audio.musics = Enum.GetValues<MusicIndex>().Select(i => new Music { musicIndex = i, clip = Resources.Load<AudioClip>("Sounds/" + i.ToString().ToLower()) }).ToArray();
 		Add<AdsManager>(scene);
-		Add<ShopManager>(scene);
+		ShopManager shop = Add<ShopManager>(scene);
 		Add<TrackingManager>(scene);
 		GlobalGUI gui = Add<GlobalGUI>(scene);
 		gui.cheatMask.SetActive(false);
 		gui.loadUIView.gameObject.SetActive(false);
 		UI2DManager ui2D = Add<UI2DManager>(scene);
 		ui2D.backgrounds = Enum.GetNames<UI2DManager.UI2D>().Select(name => Child(ui2D.gameObject, name)).ToArray();
-		Add<InGameGUI>(scene).OBJ_HUD.SetActive(false);
+		InGameGUI inGameGUI = Add<InGameGUI>(scene);
+		inGameGUI.OBJ_HUD.SetActive(false);
 		ViewManager viewManager = Add<ViewManager>(scene);
 		viewManager.views = Enum.GetNames<ViewIndex>().Select(name => Hidden<View>(viewManager.gameObject, name)).ToArray();
 		DialogManager dialogManager = Add<DialogManager>(scene);
@@ -47,7 +48,8 @@ public static class World
 		var selectMode = (SelectModeView)viewManager.views[(int)ViewIndex.SelectModeView];
 		selectMode.BTN_MODES = Enum.GetNames<GameMode>().Select(name => Child(selectMode.gameObject, "BTN_" + name).AddComponent<Button>()).ToArray();
 		Prefab<CharacterItem>(((VersusView)viewManager.views[(int)ViewIndex.VersusView]).characterItem);
-		Prefab<ShopItem>(((ShopView)viewManager.views[(int)ViewIndex.ShopView]).shopItem).OBJ_GOTOSTORE.AddComponent<Button>();
+		var shopView = (ShopView)viewManager.views[(int)ViewIndex.ShopView];
+		Prefab<ShopItem>(shopView.shopItem).OBJ_GOTOSTORE.AddComponent<Button>();
 		((RewardView)viewManager.views[(int)ViewIndex.RewardView]).BTN_REBORN.AddComponent<Button>();
 		var menu = (MenuView)viewManager.views[(int)ViewIndex.MenuView];
 		for (int i = 1; i <= 3; i++)
@@ -55,7 +57,37 @@ public static class World
 			Child(menu.STARTER_PACK_GROUP.gameObject, "ITEM_" + i);
 		}
 		menu.OBJ_DAILY_TASK_PANEL.gameObject.SetActive(false);
+
+		// The buttons that the scenes wire to the game's methods, with the pack set in the inspector.
+		var offers = new[] { (DialogIndex.BuyStarterPackDialog, 6), (DialogIndex.BuyComboPack1Dialog, 8), (DialogIndex.BuyComboPack2Dialog, 9), (DialogIndex.BuyPoorComboPack1Dialog, 10), (DialogIndex.BuyPoorComboPack2Dialog, 11) };
+		foreach ((DialogIndex offer, int pack) in offers)
+		{
+			Dialog dialog = dialogManager.dialogs[(int)offer];
+			Wire(dialog.gameObject, "BTN_BUY", () =>
+			{
+				shop.BuyZaldeVexPack(pack);
+				dialog.OnClose();
+			});
+		}
+		GameObject iapShop = viewManager.views[(int)ViewIndex.IAPShopView].gameObject;
+		for (int i = 0; i < ShopManager.ZaldeVexPack.Length; i++)
+		{
+			int pack = i;
+			Wire(iapShop, "BTN_BUY_" + pack, () => shop.BuyZaldeVexPack(pack));
+		}
+		Wire(iapShop, "BTN_BACK", menu.OnShop);
+		Wire(viewManager.views[(int)ViewIndex.CreditView].gameObject, "BTN_BACK", menu.OnSetting);
+		Wire(viewManager.views[(int)ViewIndex.HelpView].gameObject, "BTN_BACK", inGameGUI.OnPause);
+		Wire(viewManager.views[(int)ViewIndex.CasinoView].gameObject, "BTN_BACK", shopView.OnBack);
 		scene.SetActive(true);
+	}
+
+	/// <summary>
+	/// A button, as the scene wires it to a game method.
+	/// </summary>
+	static void Wire(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+	{
+		Child(parent, name).AddComponent<Button>().onClick.AddListener(onClick);
 	}
 
 	static T Add<T>(GameObject parent) where T : Component => (T)Part(parent, typeof(T).Name, typeof(T));
@@ -137,7 +169,7 @@ public static class Program
 			return;
 		}
 		GameObject target = Find(words[0]);
-		if (words.Length == 1 && target?.GetComponent<Button>() != null)
+		if (words.Length == 1 && target?.GetComponent<Button>() != null && target.activeInHierarchy)
 		{
 			target.GetComponent<Button>().onClick.Invoke();
 			return;

@@ -157,6 +157,9 @@ public class MatchTests : GameTest
 		Assert.Equal("PauseView", Shown);
 		Assert.Equal(0, Time.timeScale);
 		Assert.False(Hud);
+		View<PauseView>().OnHelp();
+		Act("HelpView/BTN_BACK");
+		Assert.Equal(("PauseView", 0f), (Shown, Time.timeScale));
 		View<PauseView>().OnResume();
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal("EmptyView", Shown);

@@ -126,6 +126,13 @@ public class MenuTests : GameTest
 			Assert.Equal(view, Shown);
 			Assert.False(I<GlobalGUI>().loadUIView.gameObject.activeSelf);
 		}
+		Act("CasinoView/BTN_BACK");
+		Run();
+		Assert.Equal("MenuView", Shown);
+		Enter(ViewIndex.CreditView);
+		Act("CreditView/BTN_BACK");
+		Run();
+		Assert.Equal("SettingView", Shown);
 	}
 
 	[Fact]

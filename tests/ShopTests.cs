@@ -40,6 +40,8 @@ public class ShopTests : GameTest
 		Tile(7).BTN_UNLOCK.onClick.Invoke();
 		YesNo.OnYes();
 		Assert.Equal("x10", View<ShopView>().diamond.text);
+		Act("ShopView/itemListRoot/1/BTN_UNLOCK");
+		Assert.False(IsOpen(DialogIndex.YesNoDialog));
 
 		Restart();
 		Assert.True(Unlocked("KRILLIN") && Unlocked("PICCOLO"));
@@ -53,6 +55,9 @@ public class ShopTests : GameTest
 		Tile(4).OBJ_GOTOSTORE.GetComponent<Button>().onClick.Invoke();
 		Run();
 		Assert.Equal("IAPShopView", Shown);
+		Act("IAPShopView/BTN_BACK");
+		Run();
+		Assert.Equal("ShopView", Shown);
 	}
 
 	[Fact]
@@ -75,13 +80,16 @@ public class ShopTests : GameTest
 	[Fact]
 	public void UnpaidPurchaseFailsCleanlyAndThePaidOneGetsTheFirstPurchaseBonus()
 	{
-		I<ShopManager>().BuyZaldeVexPack(0);
-		Assert.Equal(0, Save.diamond);
+		View<MenuView>().OnStarterPack();
+		Act("BuyStarterPackDialog/BTN_BUY");
+		Assert.False(IsOpen(DialogIndex.BuyStarterPackDialog));
+		Assert.Equal((0, 0), (Save.zeni, Save.diamond));
 		Assert.Empty(Save.iapPurchased);
 		OpenIAB.paid = true;
-		I<ShopManager>().BuyZaldeVexPack(0);
+		Enter(ViewIndex.IAPShopView);
+		Act("IAPShopView/BTN_BUY_0");
 		Assert.Equal(60, Save.diamond);
-		Assert.True(IsOpen(DialogIndex.BuyDiamondDialog));
+		Assert.Equal("x60", ((BuyDiamondDialog)I<DialogManager>().dialogs[(int)DialogIndex.BuyDiamondDialog]).LBL_DIAMOND.text);
 		I<ShopManager>().BuyZaldeVexPack(0);
 		Assert.Equal(100, Save.diamond);
 	}
