@@ -380,7 +380,7 @@ namespace UnityEngine
 		public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
 
 		/// <summary>
-		/// Sends OnApplicationQuit to every behaviour, then ends the player: no frame runs after it.
+		/// Sends OnApplicationQuit to every behaviour, then ends the player: Host.Run runs no more frames.
 		/// </summary>
 		public static void Quit()
 		{
@@ -492,7 +492,6 @@ namespace UnityEngine
 		/// </summary>
 		public static void Frame()
 		{
-			if (quit) return;
 			float step = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
 			Time.deltaTime = step * Time.timeScale;
 			Time.now += Time.deltaTime;

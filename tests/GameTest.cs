@@ -57,6 +57,8 @@ public abstract class GameTest : IDisposable
 
 	protected static SaveData Save => I<DataManager>().saveData;
 
+	protected static string SaveFile => Path.Combine(Application.persistentDataPath, "save.json");
+
 	protected static T View<T>() where T : View => I<ViewManager>().views.OfType<T>().First();
 
 	protected static string Shown => I<ViewManager>().views.Single(v => v.gameObject.activeSelf).name;

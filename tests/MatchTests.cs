@@ -75,10 +75,7 @@ public class MatchTests : GameTest
 	[Fact]
 	public void GoTakesArcadeAndSurvivalToArcadeViewAndTheOthersToVersus()
 	{
-		Enter(ViewIndex.SelectModeView);
-		View<SelectModeView>().OnSelectMode((int)GameMode.SURVIVAL);
-		View<SelectModeView>().OnGo();
-		Run();
+		Arcade(GameMode.SURVIVAL);
 		Assert.Equal("ArcadeView", Shown);
 		Assert.Equal(GameMode.SURVIVAL, I<GameManager>().gameMode);
 		View<ArcadeView>().OnBack();
@@ -323,7 +320,7 @@ public class MatchTests : GameTest
 		Assert.Equal("UnlockFighterView", Shown);
 		Assert.Equal("trunks_teen", View<UnlockFighterView>().newFighterImage.sprite.name);
 		Assert.False(Hud);
-		Assert.Contains("\"unlockedFighters\":[\"TRUNKS_TEEN\"]", File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.json")));
+		Assert.Contains("\"unlockedFighters\":[\"TRUNKS_TEEN\"]", File.ReadAllText(SaveFile));
 		View<UnlockFighterView>().OnOK();
 		Assert.Equal("krillin", arcade.P2Image.sprite.name);
 		Play();

@@ -26,7 +26,7 @@ public class MenuTests : GameTest
 		Assert.Equal("MenuView", Shown);
 		Assert.Equal("Version: 1.0.0", Menu.LBL_VERSION.text);
 		Assert.Contains("♪ main", Output);
-		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "save.json")));
+		Assert.True(File.Exists(SaveFile));
 	}
 
 	[Fact]
@@ -154,7 +154,7 @@ public class MenuTests : GameTest
 		Host.Frame();
 		exit.OnYes();
 		Assert.True(Host.quit);
-		Assert.Contains("\"lastHeroChoose\":3", File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.json")));
+		Assert.Contains("\"lastHeroChoose\":3", File.ReadAllText(SaveFile));
 	}
 
 	[Fact]
