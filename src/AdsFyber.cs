@@ -112,13 +112,13 @@ public class AdsFyber : Singleton<AdsFyber>
 	private void OnAdFinished(FyberPlugin.AdResult result)
 	{
 		AdsManager.AdsVideoEndError error = AdsManager.AdsVideoEndError.UserCancel;
-		if (result.Status == FyberPlugin.AdStatus.OK)
+		if (result.Status == FyberPlugin.AdStatus.OK || result.AdFormat == FyberPlugin.AdFormat.REWARDED_VIDEO)
 		{
 			switch (result.AdFormat)
 			{
 			case FyberPlugin.AdFormat.REWARDED_VIDEO:
 				{
-					if (result.Message == "CLOSE_FINISHED")
+					if (result.Status == FyberPlugin.AdStatus.OK && result.Message == "CLOSE_FINISHED")
 					{
 						error = AdsManager.AdsVideoEndError.None;
 					}

@@ -12,7 +12,8 @@ namespace FyberPlugin
 
 	public enum AdStatus
 	{
-		OK
+		OK,
+		ERROR
 	}
 
 	public class Settings

@@ -283,6 +283,11 @@ public class MatchTests : GameTest
 		Result.OnReborn();
 		Assert.Equal("现在没有广告可看！等下再来吧！", Message);
 		Save.rewardVideoView = 0;
+		System.Action<FyberPlugin.AdResult> finished = FyberPlugin.FyberCallback.AdFinished;
+		FyberPlugin.FyberCallback.AdFinished = result => finished(new FyberPlugin.AdResult { Status = FyberPlugin.AdStatus.ERROR, AdFormat = result.AdFormat });
+		Result.OnReborn();
+		FyberPlugin.FyberCallback.AdFinished = finished;
+		Assert.Equal(("RewardView", 0), (Shown, Save.rewardVideoView));
 		Result.OnReborn();
 		Assert.Equal("EmptyView", Shown);
 		Assert.Equal(1, InGame.RebornCounter);
