@@ -117,19 +117,19 @@ public class RewardView : View
             }
         }
 
-        if (SingletonMono<GameManager>.I.gameMode == GameMode.STORY)
+        if (SingletonMono<GameManager>.I.gameMode == GameMode.STORY && SingletonMono<GameManager>.I.isWin)
         {
             SingletonMono<DataManager>.I.UpdateDailyMission((int)DailyMissionCondition.WIN_STAGE, 1);
         }
         else
         {
-            if (SingletonMono<GameManager>.I.gameMode == GameMode.VERSUS)
+            if (SingletonMono<GameManager>.I.gameMode == GameMode.VERSUS && SingletonMono<GameManager>.I.isWin)
             {
                 SingletonMono<DataManager>.I.UpdateDailyMission((int)DailyMissionCondition.WIN_VERSUS, 1);
             }
             else
             {
-                if (SingletonMono<GameManager>.I.gameMode == GameMode.SURVIVAL)
+                if (SingletonMono<GameManager>.I.gameMode == GameMode.SURVIVAL && reward != 0)
                 {
                     SingletonMono<DataManager>.I.UpdateDailyMission((int)DailyMissionCondition.WIN_SURVIVAL, 1);
                 }

@@ -187,6 +187,7 @@ public class MatchTests : GameTest
 		InGame.EndMatch(false, false);
 		Assert.Equal(("DEFEAT", "x0", "x0"), (Result.LBL_TITLE.text, Result.LBL_REWARD.text, Result.LBL_BONUS.text));
 		Assert.Equal(new[] { false, true, true, true }, new[] { Result.BTN_CLAIM, Result.BTN_MAIN_MENU, Result.BTN_REBORN, Result.BTN_REBORN_DIAMOND }.Select(b => b.activeSelf));
+		Assert.Equal(2, Save.dailyMission[(int)DailyMissionCondition.WIN_VERSUS]);
 		InGame.Reborn();
 		InGame.EndMatch(false, false);
 		Assert.False(Result.BTN_REBORN.activeSelf);
