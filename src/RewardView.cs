@@ -171,6 +171,8 @@ public class RewardView : View
                     {
                         SingletonMono<TrackingManager>.I.TrackEvent("REWARD_VIDEO_DONE", "placement", "0");
                         SingletonMono<DataManager>.I.AddZeni(reward + bonus);
+                        SingletonMono<DataManager>.I.saveData.rewardVideoView++;
+                        SingletonMono<DataManager>.I.UpdateDailyMission((int)DailyMissionCondition.ADS, 1);
                     }
 
                     SingletonMono<DataManager>.I.AddZeni(reward + bonus);

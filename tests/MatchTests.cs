@@ -231,6 +231,7 @@ public class MatchTests : GameTest
 		OptionDialog.OnOption();
 		Run();
 		Assert.Equal(45, Save.zeni);
+		Assert.Equal((1, 1), (Save.rewardVideoView, Save.dailyMission[(int)DailyMissionCondition.ADS]));
 		Assert.Equal("MenuView", Shown);
 	}
 
