@@ -11,11 +11,8 @@ public class AdsFyber : Singleton<AdsFyber>
 
 	public void Init(System.Action<bool> rewardVideoAvailableCallback)
 	{
-		string appId = string.Empty;
-		string securityToken = string.Empty;
-
-		appId = "YOUR_FYBER_APP_ID";
-		securityToken = "YOUR_FYBER_SECURITY_TOKEN";
+		string appId = "YOUR_FYBER_APP_ID";
+		string securityToken = "YOUR_FYBER_SECURITY_TOKEN";
 
 		if (appId == string.Empty)
 		{
@@ -24,7 +21,7 @@ public class AdsFyber : Singleton<AdsFyber>
 
 		RewardVideoAvailableCallback += rewardVideoAvailableCallback;
 
-		FyberPlugin.Settings launchSettings = FyberPlugin.Fyber.With(appId).WithSecurityToken(securityToken).Start();
+		FyberPlugin.Fyber.With(appId).WithSecurityToken(securityToken).Start();
 
 		if (AutoRequestAds)
 		{
@@ -100,8 +97,7 @@ public class AdsFyber : Singleton<AdsFyber>
 
 	private void OnAdStarted(FyberPlugin.Ad ad)
 	{
-		FyberPlugin.AdFormat format = ad.AdFormat;
-		switch (format)
+		switch (ad.AdFormat)
 		{
 		case FyberPlugin.AdFormat.REWARDED_VIDEO:
 			mVideoAd = null;

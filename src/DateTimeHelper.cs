@@ -8,8 +8,7 @@ public class DateTimeHelper
     public static int TimeEndOfDay(){
         DateTime now = GetTimeNow();
         DateTime end = new DateTime(now.Year, now.Month, now.Day, 23, 59,59,999);
-        TimeSpan _range = end - now;
-        return (int)_range.TotalSeconds;
+        return (int)(end - now).TotalSeconds;
     }
     public static DateTime GetTimeNow(){
     	return DateTime.Now;
