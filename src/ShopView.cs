@@ -87,7 +87,7 @@ public class ShopView : View
 			// The index is copied into a local so each closure captures its own fighter rather
 			// than the loop variable.
 			int fighterIndex = i;
-			GameObject itemObj = (GameObject) Instantiate(shopItem);
+			GameObject itemObj = Instantiate(shopItem);
 			itemObj.transform.SetParent(itemListRoot);
 			itemObj.transform.localScale = Vector3.one;
 			ShopItem item = itemObj.GetComponent<ShopItem>();

@@ -80,7 +80,7 @@ public class VersusView : View
 		int len = fighterDataList.Count;
 		for (int i = 0; i < len; i++)
 		{
-			GameObject item = (GameObject)Instantiate(characterItem);
+			GameObject item = Instantiate(characterItem);
 			item.transform.SetParent(fighterListContent);
 			item.transform.localScale = Vector3.one;
 			fighterList.Add(item.GetComponent<CharacterItem>());
