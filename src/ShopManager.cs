@@ -187,11 +187,11 @@ public class ShopManager : SingletonMono<ShopManager>
                 case ZaldeVex_DiamondPack_4:
                 case ZaldeVex_DiamondPack_5:
                 case ZaldeVex_DiamondPack_6:
-                    int[] d = { 40, 150, 400, 1000, 3000, 7000 };
-                    int dia = d[i];
+                    int[] diamonds = { 40, 150, 400, 1000, 3000, 7000 };
+                    int dia = diamonds[i];
                     if (SingletonMono<DataManager>.I.hasFirstPurchaseBonus)
                     {
-                        dia += d[i] / 2;
+                        dia += diamonds[i] / 2;
                     }
                     SingletonMono<DataManager>.I.saveData.diamond += dia;
 
